@@ -87,9 +87,19 @@ namespace HeadSets.HeadSetManagers
                         // TrySetResult so a failure before this point still releases it.
                         windowShownTask.SetResult(0);
 
-                        System.Windows.Application app = new System.Windows.Application();
-                        app.DispatcherUnhandledException += DispatcherUnhandledException;
-                        app.Run(window);
+                        if (System.Windows.Application.Current == null)
+                        {
+                            System.Windows.Application app = new System.Windows.Application();
+                            app.DispatcherUnhandledException += DispatcherUnhandledException;
+                            app.Run(window);
+                        }
+                        else
+                        {
+                            // アプリケーションはドメインに1つしか作れないため、2回目以降はウィンドウが閉じるまでディスパッチャーを実行
+                            window.Dispatcher.UnhandledException += DispatcherUnhandledException;
+                            window.Closed += (sender, e) => window.Dispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
+                            System.Windows.Threading.Dispatcher.Run();
+                        }
                     }
                 }
                 catch (Exception e)
