@@ -20,7 +20,7 @@ namespace HeadSets.HeadSetManagers
         private System.Threading.Thread headSetManagerThread = null;
 
         /// <summary> コンパニオンウィンドウのハンドル <summary>
-        private IntPtr hwndGUI1 = IntPtr.Zero;
+        private IntPtr hwndCompanion = IntPtr.Zero;
 
         /// <summary> ヘッドセット切り替えを実行中かどうか <summary>
         private bool isRunning = false;
@@ -68,7 +68,7 @@ namespace HeadSets.HeadSetManagers
 
             isRunning = true;
 
-            hwndGUI1 = (IntPtr)hwnd;
+            hwndCompanion = (IntPtr)hwnd;
 
             System.Threading.Tasks.TaskCompletionSource<int> windowShownTask = new System.Threading.Tasks.TaskCompletionSource<int>();
             System.Threading.Tasks.TaskCompletionSource<int> windowClosedTask = new System.Threading.Tasks.TaskCompletionSource<int>();
@@ -79,7 +79,7 @@ namespace HeadSets.HeadSetManagers
                 {
                     // The window is created and disposed on this thread; the field is set here so
                     // FinalizeHeadSetManager can reach it from other threads while it runs.
-                    using (var window = headSetManagerWindow = new HeadSetManagerWindow(hwndGUI1))
+                    using (var window = headSetManagerWindow = new HeadSetManagerWindow(hwndCompanion))
                     {
                         headSetManagerWindow.Show();
 
@@ -133,7 +133,7 @@ namespace HeadSets.HeadSetManagers
             Logging.WriteTrace(Tag, $"Terminated");
 
             headSetManagerThread = null;
-            hwndGUI1 = IntPtr.Zero;
+            hwndCompanion = IntPtr.Zero;
             isRunning = false;
         }
 
