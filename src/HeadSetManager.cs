@@ -95,7 +95,7 @@ namespace HeadSets.HeadSetManagers
                         }
                         else
                         {
-                            // アプリケーションはドメインに1つしか作れないため、2回目以降はウィンドウが閉じるまでディスパッチャーを実行
+                            // アプリケーションはドメインに1つしか作れないため、既にある場合はウィンドウが閉じるまでディスパッチャーを実行
                             window.Dispatcher.UnhandledException += DispatcherUnhandledException;
                             window.Closed += (sender, e) => window.Dispatcher.BeginInvokeShutdown(System.Windows.Threading.DispatcherPriority.Background);
                             System.Windows.Threading.Dispatcher.Run();
